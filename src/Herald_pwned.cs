@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Collections;
+
+public class Herald_pwned : MonoBehaviour {
+
+	static GUITexture thisTexture = null;
+	private static bool ended = false;
+	
+	// Use this for initialization
+	void Start () {
+		thisTexture = guiTexture;
+		guiTexture.enabled = false;
+		ended = false;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (ended) {
+				StartCoroutine(setFalse());
+				ended = false;
+			}
+	}
+	
+	public static void setPwned () {
+		thisTexture.enabled = true;
+		thisTexture.animation.Play("pwned");
+		ended = true;
+	}
+	
+	IEnumerator setFalse() {
+		yield return new WaitForSeconds(0.5f);
+		thisTexture.enabled = false;
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PhotonScript : Photon.MonoBehaviour {
+
+	void Awake () {
+		PhotonNetwork.ConnectUsingSettings("v4.2");
+	}
+	
+	void Update () {
+	
+	}
+}
