@@ -1,0 +1,57 @@
+// Drives the engine stand-in and the example's scenes frame by frame, with settings in a fresh folder.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Play {
+	static bool registered;
+	public readonly string Dir = Path.Combine(Path.GetTempPath(), "duel-test-" + Guid.NewGuid().ToString("N"));
+	public readonly StringWriter Out = new StringWriter(), Log = new StringWriter();
+
+	public Play(string scene, string device = "test-device") {
+		if (!registered) {
+			registered = true;
+			Scenes.Register();
+			Engine.AddScene("Empty", () => {});
+		}
+		Directory.CreateDirectory(Dir);
+		Environment.SetEnvironmentVariable("UNITY_PREFS", Path.Combine(Dir, "prefs.json"));
+		Environment.SetEnvironmentVariable("PARSE_DATA", Path.Combine(Dir, "parse.json"));
+		Environment.SetEnvironmentVariable("DEVICE_ID", device);
+		Environment.SetEnvironmentVariable("FB_USER", null);
+		Engine.Out = Out;
+		Engine.Log = Log;
+		Engine.Start(scene);
+	}
+
+	public string Screen { get { return Engine.ScreenLine ?? ""; } }
+
+	public void Frames(int n) {
+		for (int i = 0; i < n; i++) {
+			Engine.Frame();
+		}
+	}
+
+	public void Seconds(double s) { Frames((int)Math.Round(s * 30)); }
+
+	public bool Shows(string item) { return Screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
+
+	// Clicks the middle of the button drawn with that texture, and runs the click's frame.
+	public void Click(string texture) {
+		Match m = Regex.Match(Screen, "button " + texture + " (-?\\d+),(-?\\d+),(\\d+),(\\d+)");
+		Assert.True(m.Success, "no button " + texture + " on " + Screen);
+		int[] r = Enumerable.Range(1, 4).Select(i => int.Parse(m.Groups[i].Value)).ToArray();
+		Engine.Click(r[0] + r[2] / 2, r[1] + r[3] / 2);
+		Engine.Frame();
+	}
+
+	public void Tap(float x = 1100, float y = 20) {
+		Engine.Click(x, y);
+		Engine.Frame();
+	}
+}
