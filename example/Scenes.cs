@@ -97,7 +97,7 @@ public static class Scenes {
 	// Job 2: the main menu.
 	static void Menu() {
 		GameObject loggedIn = new GameObject("LoggedIn");
-		Shown("welcome", loggedIn);
+		Shown("welcome", loggedIn).renderer.enabled = false;
 		GameObject loggedOut = new GameObject("LoggedOut");
 		Shown("login_hint", loggedOut);
 		GameObject picture = Shown("profilePicture");

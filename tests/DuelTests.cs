@@ -16,7 +16,6 @@ public class DuelTests {
 
 		play.Click("shoot");
 		string ai = Regex.Match(play.Log.ToString(), "Computer has drawn:(\\w+)").Groups[1].Value;
-		play.Frames(1);
 		Assert.Equal(0, Gui.playerbullets);
 		Assert.Equal(ai == "Load" ? 2 : 3, Game.AILives);
 		Assert.Equal(ai == "Shoot" ? 0 : 1, AI.aibullets);
@@ -27,19 +26,15 @@ public class DuelTests {
 		Assert.False(play.Shows("button shoot 50,470,300,150"));
 
 		play.Click("cont");
-		play.Frames(1);
 		Assert.True(play.Shows("button shoot 50,470,300,150"));
 		Assert.Equal(1f, Time.timeScale);
 
 		for (int round = 0; round < 300 && !Gui.GameOver; round++) {
 			play.Click(Gui.playerbullets > 0 ? "shoot" : "load");
-			play.Frames(1);
-			if (!Gui.GameOver) {
+				if (!Gui.GameOver) {
 				play.Click("cont");
-				play.Frames(1);
-			}
+					}
 		}
-		play.Frames(1);
 		Assert.True(Game.PlayerLives < 1 || Game.AILives < 1);
 		Assert.True(play.Shows("button gameover 418,320,300,150"), play.Screen);
 		Assert.DoesNotContain("button cont", play.Screen);
@@ -68,7 +63,6 @@ public class DuelTests {
 		play.Click("load");
 		Assert.Contains("Full Mag", play.Log.ToString());
 		Assert.DoesNotContain("Computer has drawn", play.Log.ToString());
-		play.Frames(1);
 		Assert.True(play.Shows("shown bullet3") && play.Shows("button load 418,470,300,150"));
 	}
 }

@@ -2,6 +2,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -10,10 +12,12 @@ using Xunit;
 
 public class Play {
 	static bool registered;
-	public readonly string Dir = Path.Combine(Path.GetTempPath(), "duel-test-" + Guid.NewGuid().ToString("N"));
+	public readonly string Dir;
 	public readonly StringWriter Out = new StringWriter(), Log = new StringWriter();
 
-	public Play(string scene, string device = "test-device") {
+	// A dir from an earlier Play keeps its prefs and data, as a restart on that machine would.
+	public Play(string scene, string device = "test-device", string dir = null) {
+		Dir = dir ?? Path.Combine(Path.GetTempPath(), "duel-test-" + Guid.NewGuid().ToString("N"));
 		if (!registered) {
 			registered = true;
 			Scenes.Register();
@@ -24,10 +28,22 @@ public class Play {
 		Environment.SetEnvironmentVariable("PARSE_DATA", Path.Combine(Dir, "parse.json"));
 		Environment.SetEnvironmentVariable("DEVICE_ID", device);
 		Environment.SetEnvironmentVariable("FB_USER", null);
+		Environment.SetEnvironmentVariable("PHOTON_PORT", FreePort().ToString());
+		FB.Logout();
 		Engine.Out = Out;
 		Engine.Log = Log;
 		Engine.Start(scene);
 	}
+
+	public static int FreePort() {
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	public string Data { get { return File.ReadAllText(Path.Combine(Dir, "parse.json")); } }
 
 	public string Screen { get { return Engine.ScreenLine ?? ""; } }
 
@@ -41,13 +57,13 @@ public class Play {
 
 	public bool Shows(string item) { return Screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
 
-	// Clicks the middle of the button drawn with that texture, and runs the click's frame.
+	// Clicks the middle of the button drawn with that texture, and runs the click's frame and the next.
 	public void Click(string texture) {
 		Match m = Regex.Match(Screen, "button " + texture + " (-?\\d+),(-?\\d+),(\\d+),(\\d+)");
 		Assert.True(m.Success, "no button " + texture + " on " + Screen);
 		int[] r = Enumerable.Range(1, 4).Select(i => int.Parse(m.Groups[i].Value)).ToArray();
 		Engine.Click(r[0] + r[2] / 2, r[1] + r[3] / 2);
-		Engine.Frame();
+		Frames(2);
 	}
 
 	public void Tap(float x = 1100, float y = 20) {

@@ -26,7 +26,12 @@ public static class FB {
 		onInitComplete();
 	}
 
+	// Answers on the next frame, once the login dialog is through.
 	public static void Login(string scope, FacebookDelegate callback) {
+		UnityEngine.Engine.Later(() => LoginNow(callback));
+	}
+
+	static void LoginNow(FacebookDelegate callback) {
 		string path = Environment.GetEnvironmentVariable("FB_USER");
 		if (string.IsNullOrEmpty(path)) {
 			callback(new FBResult { Error = "Login cancelled", Text = "{\"is_logged_in\":false}" });
