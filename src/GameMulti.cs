@@ -261,8 +261,6 @@ public class GameMulti : Photon.MonoBehaviour {
                         p1lives -= 1;
                         profile_decision_p1.guiTexture.texture = texture_timesup;
                         P1.animation.Play("soldierDieBack");
-                        dp1 = string.Empty;
-                        dp2 = string.Empty;
                     }
                     if (dp2 == string.Empty)
                     {
@@ -270,9 +268,9 @@ public class GameMulti : Photon.MonoBehaviour {
                         p2lives -= 1;
                         profile_decision_p2.guiTexture.texture = texture_timesup;
                         P2.animation.Play("soldierDieBack");
-                        dp1 = string.Empty;
-                        dp2 = string.Empty;
                     }
+                    dp1 = string.Empty;
+                    dp2 = string.Empty;
 
                     GuiMulti.ContinueEnabled = true;
                 }

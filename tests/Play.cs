@@ -16,7 +16,7 @@ public class Play {
 	public readonly StringWriter Out = new StringWriter(), Log = new StringWriter();
 
 	// A dir from an earlier Play keeps its prefs and data, as a restart on that machine would.
-	public Play(string scene, string device = "test-device", string dir = null) {
+	public Play(string scene, string device = "test-device", string dir = null, string port = null) {
 		Dir = dir ?? Path.Combine(Path.GetTempPath(), "duel-test-" + Guid.NewGuid().ToString("N"));
 		if (!registered) {
 			registered = true;
@@ -28,8 +28,10 @@ public class Play {
 		Environment.SetEnvironmentVariable("PARSE_DATA", Path.Combine(Dir, "parse.json"));
 		Environment.SetEnvironmentVariable("DEVICE_ID", device);
 		Environment.SetEnvironmentVariable("FB_USER", null);
-		Environment.SetEnvironmentVariable("PHOTON_PORT", FreePort().ToString());
+		Environment.SetEnvironmentVariable("PHOTON_PORT", port ?? FreePort().ToString());
 		FB.Logout();
+		PhotonNetwork.Disconnect();
+		GameMulti.GameActive = false;	// as in a fresh process; the scripts' statics outlive a scene
 		Engine.Out = Out;
 		Engine.Log = Log;
 		Engine.Start(scene);
@@ -54,6 +56,19 @@ public class Play {
 	}
 
 	public void Seconds(double s) { Frames((int)Math.Round(s * 30)); }
+
+	// Runs frames in real time, as the other player's process does, until done or out of time.
+	public bool Until(Func<bool> done, double seconds = 30) {
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done()) {
+			if (clock.Elapsed.TotalSeconds > seconds) {
+				return false;
+			}
+			Engine.Frame();
+			System.Threading.Thread.Sleep((int)(1000 * Engine.FrameStep));
+		}
+		return true;
+	}
 
 	public bool Shows(string item) { return Screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
 

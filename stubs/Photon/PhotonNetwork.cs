@@ -98,7 +98,7 @@ public static class PhotonNetwork {
 	public static bool ConnectUsingSettings(string gameVersion) {
 		if (!hooked) {
 			hooked = true;
-			Engine.BeforeFrame += Pump;
+			Engine.AfterUpdate += Pump;
 			Engine.Quitting += Disconnect;
 		}
 		if (client != null) {
@@ -210,9 +210,10 @@ public static class PhotonNetwork {
 		while (inbox.TryDequeue(out stale)) {}
 	}
 
+	// Handles the messages that have arrived by the start of this frame.
 	static void Pump() {
 		JsonObject msg;
-		while (client != null && inbox.TryDequeue(out msg)) {
+		for (int n = inbox.Count; n > 0 && client != null && inbox.TryDequeue(out msg); n--) {
 			Handle(msg);
 		}
 	}

@@ -24,13 +24,20 @@ namespace UnityEngine {
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name; }
 
+		// As in Unity, the object goes at the end of the current step of the frame.
 		public static void Destroy(Object obj) {
+			if (obj != null) {
+				Engine.doomed.Add(obj);
+			}
+		}
+
+		internal static void DestroyNow(Object obj) {
 			if (obj == null) {
 				return;
 			}
 			if (obj is GameObject go) {
 				foreach (Transform child in go.transform.children.ToList()) {
-					Destroy(child.gameObject);
+					DestroyNow(child.gameObject);
 				}
 				foreach (Component c in go.components.ToList()) {
 					c.destroyed = true;
