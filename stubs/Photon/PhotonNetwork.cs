@@ -17,14 +17,12 @@ public enum PhotonTargets { All, Others, AllBuffered, OthersBuffered }
 
 public class PhotonPlayer {
 	public readonly int ID;
-	public readonly bool isLocal;
-	internal PhotonPlayer(int id, bool isLocal) { ID = id; this.isLocal = isLocal; }
+	internal PhotonPlayer(int id) { ID = id; }
 }
 
 // Setting open or visible closes the room on the server too.
 public class Room {
 	bool isOpen = true, isVisible = true;
-	public string name { get; internal set; }
 	public bool open { get { return isOpen; } set { if (value != isOpen) { isOpen = value; PhotonNetwork.SendRoom(); } } }
 	public bool visible { get { return isVisible; } set { if (value != isVisible) { isVisible = value; PhotonNetwork.SendRoom(); } } }
 }
@@ -91,7 +89,7 @@ public static class PhotonNetwork {
 	public static Room room { get; private set; }
 
 	public static PhotonPlayer[] playerList {
-		get { return room == null ? new PhotonPlayer[0] : players.Select(id => new PhotonPlayer(id, id == actor)).ToArray(); }
+		get { return room == null ? new PhotonPlayer[0] : players.Select(id => new PhotonPlayer(id)).ToArray(); }
 	}
 
 	// Connects to the relay, first starting it in this process when none is listening.
@@ -230,12 +228,12 @@ public static class PhotonNetwork {
 			actor = (int)msg["actor"];
 			players.Clear();
 			players.AddRange(msg["players"].AsArray().Select(n => (int)n));
-			room = new Room { name = (string)msg["room"] };
+			room = new Room();
 			Engine.Broadcast("OnJoinedRoom");
 			break;
 		case "playerJoined":
 			players.Add((int)msg["actor"]);
-			Engine.Broadcast("OnPhotonPlayerConnected", new PhotonPlayer((int)msg["actor"], false));
+			Engine.Broadcast("OnPhotonPlayerConnected", new PhotonPlayer((int)msg["actor"]));
 			break;
 		case "playerLeft":
 			int left = (int)msg["actor"];
@@ -243,7 +241,7 @@ public static class PhotonNetwork {
 			foreach (PhotonView view in Engine.All<PhotonView>().Where(v => v.networked && v.viewID / 1000 == left).ToList()) {
 				UnityEngine.Object.Destroy(view.gameObject);
 			}
-			Engine.Broadcast("OnPhotonPlayerDisconnected", new PhotonPlayer(left, false));
+			Engine.Broadcast("OnPhotonPlayerDisconnected", new PhotonPlayer(left));
 			break;
 		case "lost":
 			if ((int)msg["client"] == client.GetHashCode()) {

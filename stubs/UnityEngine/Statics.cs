@@ -137,7 +137,6 @@ namespace UnityEngine {
 	public sealed class WWW {
 		public readonly string url;
 		public WWW(string url) { this.url = url; }
-		public bool isDone { get { return true; } }
 		public Texture2D texture { get { return new Texture2D(url); } }
 	}
 

@@ -56,7 +56,7 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 	}
 
-	public enum KeyCode { None, Backspace, Return, Escape, Space }
+	public enum KeyCode { None, Escape }
 
 	public class Texture : Object {
 		public Texture(string name) { this.name = name; }
