@@ -16,6 +16,16 @@ public static class Scenes {
 		Engine.AddPrefab("Bullet", go => go.AddComponent<MeshRenderer>());
 	}
 
+	static readonly string[] clips = { "aud_load", "aud_shoot", "aud_block" };
+	static readonly string[] icons = { "hp1", "hp2", "hp3", "bullet1", "bullet2", "bullet3" };
+
+	// Sets each named public field of the script to what make builds for that name, in order.
+	static void Set(object script, System.Func<string, object> make, params string[] fields) {
+		foreach (string name in fields) {
+			script.GetType().GetField(name).SetValue(script, make(name));
+		}
+	}
+
 	static Texture Tex(string name) { return new Texture(name); }
 	static AudioClip Clip(string name) { return new AudioClip(name); }
 
@@ -63,21 +73,9 @@ public static class Scenes {
 		Game game = go.AddComponent<Game>();
 		Gui gui = go.AddComponent<Gui>();
 		go.AddComponent<AI>();
-		game.aud_load = Clip("aud_load");
-		game.aud_shoot = Clip("aud_shoot");
-		game.aud_block = Clip("aud_block");
-		gui.hp1 = Shown("hp1");
-		gui.hp2 = Shown("hp2");
-		gui.hp3 = Shown("hp3");
-		gui.bullet1 = Shown("bullet1");
-		gui.bullet2 = Shown("bullet2");
-		gui.bullet3 = Shown("bullet3");
-		game.aihp1 = Shown("aihp1");
-		game.aihp2 = Shown("aihp2");
-		game.aihp3 = Shown("aihp3");
-		game.aibullet1 = Shown("aibullet1");
-		game.aibullet2 = Shown("aibullet2");
-		game.aibullet3 = Shown("aibullet3");
+		Set(game, Clip, clips);
+		Set(gui, name => Shown(name), icons);
+		Set(game, name => Shown(name), "aihp1", "aihp2", "aihp3", "aibullet1", "aibullet2", "aibullet3");
 		gui.PlayerRep = player;
 		gui.EnemyRep = enemy;
 		gui.shoot = Tex("shoot");
@@ -119,11 +117,9 @@ public static class Scenes {
 		menu.menuSkin = new GUISkin();
 		menu.style_big = new GUIStyle();
 		menu.style_small = new GUIStyle();
-		foreach (string name in new[] { "facebook_login", "facebook_logout", "guest_login", "defaultProfilePictureTexture", "play",
-				"settings", "store", "top", "back_texture", "alreadyConnected_texture", "texture_store_error", "texture_top_error",
-				"connectingToFacebook", "music_on", "music_off" }) {
-			typeof(MainMenu).GetField(name).SetValue(menu, Tex(name));
-		}
+		Set(menu, Tex, "facebook_login", "facebook_logout", "guest_login", "defaultProfilePictureTexture", "play",
+			"settings", "store", "top", "back_texture", "alreadyConnected_texture", "texture_store_error", "texture_top_error",
+			"connectingToFacebook", "music_on", "music_off");
 		// Play, settings, store, top at x 50, 300, 450, 600, y 400; facebook_login (or logout) at x 20
 		// and guest_login (or the music button) at x 700, y 400; back at 568,20; dialogs at 300,20.
 		menu.width1_high = 518;
@@ -154,9 +150,8 @@ public static class Scenes {
 	static void Top() {
 		Leaderboard board = new GameObject("Leaderboard").AddComponent<Leaderboard>();
 		for (int place = 1; place <= 5; place++) {
-			typeof(Leaderboard).GetField("pic" + place).SetValue(board, GuiTexture("pic" + place));
-			typeof(Leaderboard).GetField("name" + place).SetValue(board, GuiText("name" + place));
-			typeof(Leaderboard).GetField("wins" + place).SetValue(board, GuiText("wins" + place));
+			Set(board, name => GuiTexture(name), "pic" + place);
+			Set(board, GuiText, "name" + place, "wins" + place);
 		}
 		board.back_texture = Tex("back_texture");
 		board.style_small = new GUIStyle();
@@ -173,12 +168,8 @@ public static class Scenes {
 		go.AddComponent<MultiplayerScript>();
 		GameMulti game = go.AddComponent<GameMulti>();
 		game.time = 15;
-		foreach (string name in new[] { "texture_shoot", "texture_load", "texture_dodge", "texture_decided", "texture_timesup" }) {
-			typeof(GameMulti).GetField(name).SetValue(game, Tex(name));
-		}
-		game.aud_load = Clip("aud_load");
-		game.aud_shoot = Clip("aud_shoot");
-		game.aud_block = Clip("aud_block");
+		Set(game, Tex, "texture_shoot", "texture_load", "texture_dodge", "texture_decided", "texture_timesup");
+		Set(game, Clip, clips);
 
 		GameObject countdown = new GameObject("Countdown");
 		GuiScript gui = countdown.AddComponent<GuiScript>();
@@ -229,16 +220,9 @@ public static class Scenes {
 		go.AddComponent<Animation>();
 		go.AddComponent<AudioSource>();
 		GuiMulti gui = go.AddComponent<GuiMulti>();
-		foreach (string name in new[] { "shoot", "load", "block", "shoot_down", "load_down", "block_down", "shoot_cant", "load_cant",
-				"block_cant", "error_shoot", "error_load", "error_dodge", "cont", "forfeit", "yes", "no", "error" }) {
-			typeof(GuiMulti).GetField(name).SetValue(gui, Tex(name));
-		}
-		gui.hp1 = Shown("hp1", go);
-		gui.hp2 = Shown("hp2", go);
-		gui.hp3 = Shown("hp3", go);
-		gui.bullet1 = Shown("bullet1", go);
-		gui.bullet2 = Shown("bullet2", go);
-		gui.bullet3 = Shown("bullet3", go);
+		Set(gui, Tex, "shoot", "load", "block", "shoot_down", "load_down", "block_down", "shoot_cant", "load_cant",
+			"block_cant", "error_shoot", "error_load", "error_dodge", "cont", "forfeit", "yes", "no", "error");
+		Set(gui, name => Shown(name, go), icons);
 		Mesh("NameTag", go).AddComponent<NameTag>();
 		gui.aud_select = Clip("aud_select");
 		gui.style_big = new GUIStyle();
