@@ -172,7 +172,7 @@ public class GuiMulti : Photon.MonoBehaviour {
 				hp3.renderer.enabled = false;
 				hp2.renderer.enabled = false;
 				hp1.renderer.enabled = false;
-				if (GameOver == false) {
+				if (GameOver == false && photonView.isMine) {
 					StartCoroutine(Lose());
 				}
 			}
@@ -210,7 +210,7 @@ public class GuiMulti : Photon.MonoBehaviour {
 				hp3.renderer.enabled = false;
 				hp2.renderer.enabled = false;
 				hp1.renderer.enabled = false;
-				if (GameOver == false) {
+				if (GameOver == false && photonView.isMine) {
 					StartCoroutine(Lose());
 				}
 			}
@@ -238,7 +238,7 @@ public class GuiMulti : Photon.MonoBehaviour {
 		if (GameOver == false) {
 			if ((GameMulti.p1lives_pub == 0 && playernum == 2) || (GameMulti.p2lives_pub == 0 && playernum == 1) || GameMulti.playerDisconnected == true) {
 				GameOver = true;
-				if (!ended) {
+				if (!ended && photonView.isMine) {
 					StartCoroutine(Win());
 				}
 				ended = true;

@@ -100,12 +100,12 @@ public class MainMenu : MonoBehaviour {
 		profilePicture.renderer.enabled = false;
 		back = false;
 		differentUserLogged = false;
-		// Counts launches in persistent prefs; it is incremented before the checks below, so they
-		// see the new count.
+		// Counts launches in persistent prefs; it is incremented before the checks below, so the
+		// first launch sees 1.
 		PlayerPrefs.SetInt("ConnectionNum", PlayerPrefs.GetInt("ConnectionNum") + 1);
 		
 		// Acconting for the Facebook connections
-		if (PlayerPrefs.GetInt("ConnectionNum") > 0 && ParseUser.CurrentUser != null) {
+		if (PlayerPrefs.GetInt("ConnectionNum") > 1 && ParseUser.CurrentUser != null) {
 			alreadyLogged = true;
 			print("Already Connected To Parse");
 				// Start is a coroutine, so everything after this yield, including the splash
@@ -125,9 +125,9 @@ public class MainMenu : MonoBehaviour {
 			
 			print("Device Identifier: " + SystemInfo.deviceUniqueIdentifier);
 			
-		} else if (PlayerPrefs.GetInt("ConnectionNum") == 0 && ParseUser.CurrentUser != null) {
-			ParseFBLogout();
+		} else if (PlayerPrefs.GetInt("ConnectionNum") == 1 && ParseUser.CurrentUser != null) {
 			ParseUser.CurrentUser.SaveAsync();
+			ParseFBLogout();
 			PlayerPrefs.SetString("Music", "On");
 		}
 		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
@@ -461,11 +461,18 @@ public class MainMenu : MonoBehaviour {
 				}
 
 				if (loginTask.IsFaulted || loginTask.IsCanceled) {
-					foreach (var e in loginTask.Exception.InnerExceptions) {
-						ParseException parseException = (ParseException)e;
-						Debug.Log("ParseLogin: error message " + parseException.Message);
-						Debug.Log("ParseLogin: error code: " + parseException.Code);
+					// A cancelled task has no exception, and a network error is no ParseException.
+					foreach (var e in (loginTask.Exception ?? new AggregateException()).InnerExceptions) {
+						ParseException parseException = e as ParseException;
+						Debug.Log("ParseLogin: error message " + e.Message);
+						if (parseException != null) {
+							Debug.Log("ParseLogin: error code: " + parseException.Code);
+						}
 					}
+					ParseFBLogout();
+					connectingFB = false;
+					alreadyLogged = false;
+					facebook_buttons = true;
 				} else {
 					// On success, /me fills the profile and UpdateProfile shows the stored one.
 					FB.API("/me", Facebook.HttpMethod.GET, FBAPICallback);
@@ -485,6 +492,10 @@ public class MainMenu : MonoBehaviour {
 				StartCoroutine("ParseLogin");
 			} else {
 				Debug.Log ("FBLoginCallback: User canceled login");
+				// Back to the choice of Facebook or guest.
+				connectingFB = false;
+				alreadyLogged = false;
+				facebook_buttons = true;
 			}
 		}
 		
@@ -499,6 +510,9 @@ public class MainMenu : MonoBehaviour {
 			if (!String.IsNullOrEmpty(result.Error)) {
 				Debug.Log("FBAPICallback: Error getting user info: + " + result.Error);
 				ParseFBLogout();
+				connectingFB = false;
+				alreadyLogged = false;
+				facebook_buttons = true;
 			} else {
 				Dictionary<string, object> userInfo = Json.Deserialize(result.Text) as Dictionary<string, object>;
 				

@@ -7,7 +7,11 @@ public class NameTag : Photon.MonoBehaviour {
 	}
 	
 	void Update () {
-		if (PlayerPrefs.GetString("PlayerMode") == "Guest") {
+		// The tag shows its soldier's owner: GameMulti keeps each player's name on Name_P1 or Name_P2.
+		GameObject label = GameObject.Find("Name_" + photonView.name);
+		if (label != null) {
+			((TextMesh)GetComponent(typeof(TextMesh))).text = label.GetComponent<TextMesh>().text;
+		} else if (PlayerPrefs.GetString("PlayerMode") == "Guest") {
 			((TextMesh)GetComponent(typeof(TextMesh))).text = "Guest";
 		} else {
 			((TextMesh)GetComponent(typeof(TextMesh))).text = Parse.ParseUser.CurrentUser.Get<string>("name"); 

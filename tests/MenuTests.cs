@@ -35,6 +35,9 @@ public class MenuTests {
 		Assert.False(play.Shows("texture dlg=dlg"));
 		play.Tap(568, 100);
 		Assert.True(play.Shows("button facebook_login 20,400,600,200") && play.Shows("button guest_login 700,400,300,200"));
+		play.Click("facebook_login");	// no FB_USER: the login is cancelled and the choice comes back
+		Assert.True(play.Shows("button facebook_login 20,400,600,200") && play.Shows("button guest_login 700,400,300,200"));
+		Assert.DoesNotContain("connectingToFacebook", play.Screen);
 		play.Click("guest_login");
 		foreach (string b in new[] { "play 50,400,200,200", "settings 300,400,100,200", "store 450,400,100,200", "top 600,400,100,200" }) {
 			Assert.True(play.Shows("button " + b), b);

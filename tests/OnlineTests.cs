@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
+using Parse;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +10,8 @@ using Xunit;
 public class OnlineTests {
 	const string Shoot = "button shoot 50,470,150,150";
 
-	static Play Join(out Remote other, bool otherHosts = false) {
+	// name: this player signs in to Facebook with that name, 100 gold and 5 wins; else a guest.
+	static Play Join(out Remote other, bool otherHosts = false, string name = null) {
 		string port = Play.FreePort().ToString();
 		other = null;
 		if (otherHosts) {
@@ -17,7 +20,17 @@ public class OnlineTests {
 			Assert.True(System.Threading.SpinWait.SpinUntil(() => r.Shows("shown P1"), 20000));
 		}
 		Play play = new Play("Multiplayer", port: port);
-		PlayerPrefs.SetString("PlayerMode", "Guest");
+		PlayerPrefs.SetString("PlayerMode", name == null ? "Guest" : "Facebook");
+		if (name != null) {
+			ParseUser user = ParseFacebookUtils.LogInAsync("1001", "token", DateTime.Now).Result;
+			user["name"] = name;
+			user["pic_url"] = "https://pics.test/1001.png";
+			user["model"] = "Blue";
+			user["gold"] = 100;
+			user["wins"] = 5;
+			user["losses"] = 0;
+			user.SaveAsync();
+		}
 		other = other ?? new Remote("Multiplayer", port, play.Dir + "-remote");
 		Remote o = other;
 		Assert.True(play.Until(() => play.Shows(Shoot) && o.Shows(Shoot), 40), play.Screen + "\n" + o.Screen);
@@ -40,14 +53,19 @@ public class OnlineTests {
 	}
 
 	[Fact]
-	public void WhoForfeitsLoses() {
-		Play play = Join(out Remote other);
+	public void WhoForfeitsLosesAndEachNameTagShowsItsOwner() {
+		Play play = Join(out Remote other, name: "Ann");
 		using (other) {
+			Assert.True(play.Until(() => play.Shows("text P2/NameTag=Guest") && other.Shows("text P1/NameTag=Ann"), 5), play.Screen + "\n" + other.Screen);
 			Engine.Click(75, 37);
 			play.Frames(2);
 			Engine.Click(350, 220);
 			Assert.True(play.Until(() => play.Shows("texture Lose=Lose") && other.Shows("texture Win=Win")), play.Screen + "\n" + other.Screen);
 			Assert.Equal(0, GameMulti.p1lives_pub);
+			Assert.DoesNotContain("Won!", play.Log.ToString());
+			// Only the loser's record changes here: a win taken back, a loss, and twice the stake of 20 gold.
+			JsonObject user = (JsonObject)JsonNode.Parse(play.Data)["_User"][0];
+			Assert.Equal(new[] { 4, 1, 60 }, new[] { (int)user["wins"], (int)user["losses"], (int)user["gold"] });
 		}
 	}
 
