@@ -470,9 +470,7 @@ public class MainMenu : MonoBehaviour {
 						}
 					}
 					ParseFBLogout();
-					connectingFB = false;
-					alreadyLogged = false;
-					facebook_buttons = true;
+					showSignInChoice();
 				} else {
 					// On success, /me fills the profile and UpdateProfile shows the stored one.
 					FB.API("/me", Facebook.HttpMethod.GET, FBAPICallback);
@@ -492,11 +490,15 @@ public class MainMenu : MonoBehaviour {
 				StartCoroutine("ParseLogin");
 			} else {
 				Debug.Log ("FBLoginCallback: User canceled login");
-				// Back to the choice of Facebook or guest.
-				connectingFB = false;
-				alreadyLogged = false;
-				facebook_buttons = true;
+				showSignInChoice();
 			}
+		}
+		
+		// After a cancelled or failed sign-in: back to the choice of Facebook or guest.
+		private void showSignInChoice() {
+			connectingFB = false;
+			alreadyLogged = false;
+			facebook_buttons = true;
 		}
 		
 		// Log out of both Facebook and Parse
@@ -510,9 +512,7 @@ public class MainMenu : MonoBehaviour {
 			if (!String.IsNullOrEmpty(result.Error)) {
 				Debug.Log("FBAPICallback: Error getting user info: + " + result.Error);
 				ParseFBLogout();
-				connectingFB = false;
-				alreadyLogged = false;
-				facebook_buttons = true;
+				showSignInChoice();
 			} else {
 				Dictionary<string, object> userInfo = Json.Deserialize(result.Text) as Dictionary<string, object>;
 				
