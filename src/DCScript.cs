@@ -6,8 +6,8 @@ public class DCScript : MonoBehaviour {
 	GameObject texture_continue;
 	
 	void Start() {
-		// -1 is SleepTimeout.NeverSleep, which keeps the screen on while this scene is shown.
-		Screen.sleepTimeout = -1;
+		// This keeps the screen on while this scene is shown.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		texture_continue = GameObject.Find("text_return");
 		StartCoroutine(fadeout());
 	}

@@ -55,7 +55,7 @@ public class GameMulti : Photon.MonoBehaviour {
         P2Spawn = GameObject.Find("P2Spawn");
         connected = false;
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         GameObject.Find("Fireworks").particleEmitter.emit = false;
         profile_decision_p1 = GameObject.Find("profile_decision_p1");

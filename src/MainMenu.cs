@@ -85,7 +85,7 @@ public class MainMenu : MonoBehaviour {
 		
 		Screen.SetResolution(1136, 640, true);
 		
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		AdBuddizBinding.SetAndroidPublisherKey("YOUR_ADBUDDIZ_PUBLISHER_KEY");
 		AdBuddizBinding.SetIOSPublisherKey("YOUR_ADBUDDIZ_PUBLISHER_KEY");
@@ -130,7 +130,7 @@ public class MainMenu : MonoBehaviour {
 			ParseFBLogout();
 			PlayerPrefs.SetString("Music", "On");
 		}
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		texture_continue = GameObject.Find("clicktocontinue");
 		

@@ -9,7 +9,7 @@ public class Name : MonoBehaviour {
 	void Update () {
 		
 		if (GuiMulti.GameOver) {
-			((TextMesh)GetComponent(typeof(TextMesh))).text = ""; 
+			GetComponent<TextMesh>().text = ""; 
 		}
 	}
 }

@@ -10,11 +10,11 @@ public class NameTag : Photon.MonoBehaviour {
 		// The tag shows its soldier's owner: GameMulti keeps each player's name on Name_P1 or Name_P2.
 		GameObject label = GameObject.Find("Name_" + photonView.name);
 		if (label != null) {
-			((TextMesh)GetComponent(typeof(TextMesh))).text = label.GetComponent<TextMesh>().text;
+			GetComponent<TextMesh>().text = label.GetComponent<TextMesh>().text;
 		} else if (PlayerPrefs.GetString("PlayerMode") == "Guest") {
-			((TextMesh)GetComponent(typeof(TextMesh))).text = "Guest";
+			GetComponent<TextMesh>().text = "Guest";
 		} else {
-			((TextMesh)GetComponent(typeof(TextMesh))).text = Parse.ParseUser.CurrentUser.Get<string>("name"); 
+			GetComponent<TextMesh>().text = Parse.ParseUser.CurrentUser.Get<string>("name"); 
 		}
 		if(photonView.isMine) {
 				renderer.enabled = false;

@@ -151,7 +151,6 @@ namespace UnityEngine {
 		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 	}
 
 	public class Behaviour : Component {
