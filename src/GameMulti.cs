@@ -90,7 +90,7 @@ public class GameMulti : Photon.MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-    	UnityEngine.MonoBehaviour.print("GAME ACTIVE:" + GameActive);
+    	print("GAME ACTIVE:" + GameActive);
 
 		//Timer stuff
 		timer_text.text = timer.ToString();
@@ -170,17 +170,17 @@ public class GameMulti : Photon.MonoBehaviour {
 
 			if(p1_name != String.Empty && GameObject.Find("Name_P1").tag != "NameTag" && GameObject.Find("P1").GetPhotonView().isMine == true)
 			{
-				photonView.RPC("sendnames", PhotonTargets.AllBuffered,p1_name.ToString(), 1);
+				photonView.RPC("sendnames", PhotonTargets.AllBuffered,p1_name, 1);
 				GameObject.Find("Name_P1").tag = "NameTag";
 			}
 			if(p2_name != String.Empty && GameObject.Find("Name_P2").tag != "NameTag"&& GameObject.Find("P2").GetPhotonView().isMine == true)
 			{
-				photonView.RPC("sendnames", PhotonTargets.AllBuffered, p2_name.ToString(), 2);
+				photonView.RPC("sendnames", PhotonTargets.AllBuffered, p2_name, 2);
 				GameObject.Find("Name_P2").tag = "NameTag";
 			}
 
-			GameObject.Find("Name_P1").GetComponent<TextMesh>().text = p1_name.ToString();
-			GameObject.Find("Name_P2").GetComponent<TextMesh>().text = p2_name.ToString();
+			GameObject.Find("Name_P1").GetComponent<TextMesh>().text = p1_name;
+			GameObject.Find("Name_P2").GetComponent<TextMesh>().text = p2_name;
 			
 
         }
@@ -794,7 +794,4 @@ public class GameMulti : Photon.MonoBehaviour {
     }
 
     bool gameStarted = false;
-
-    private static Dictionary<string, int> aw;
-    private static Dictionary<string, int> ax;
 }

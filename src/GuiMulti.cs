@@ -272,7 +272,7 @@ public class GuiMulti : Photon.MonoBehaviour {
 		if (ParseUser.CurrentUser != null) {
 			ParseUser.CurrentUser["gold"] = ParseUser.CurrentUser.Get<int>("gold") + gold; 
 			ParseUser.CurrentUser["wins"] = ParseUser.CurrentUser.Get<int>("wins") + 1; 
-			System.Threading.Tasks.Task saveTask = ParseUser.CurrentUser.SaveAsync();
+			ParseUser.CurrentUser.SaveAsync();
 		}
 	}
 	
@@ -311,7 +311,7 @@ public class GuiMulti : Photon.MonoBehaviour {
 			else {
 				ParseUser.CurrentUser["wins"] = 0;
 			} 
-			System.Threading.Tasks.Task saveTask = ParseUser.CurrentUser.SaveAsync();
+			ParseUser.CurrentUser.SaveAsync();
 		}
 		
 	}

@@ -81,8 +81,8 @@ public class Leaderboard : MonoBehaviour {
 			ParseObject Score = test1.Result;
 			// store query information in temp variables
 			tempString1 = Score.Get<string>("pic_url");
-			tempName1 = (Score.Get<string>("name")).ToString();
-		    tempWins1 = (Score.Get<int>("wins")).ToString();
+			tempName1 = Score.Get<string>("name");
+		    tempWins1 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 2
 		query2.FirstAsync().ContinueWith(test2 => {
@@ -90,8 +90,8 @@ public class Leaderboard : MonoBehaviour {
 			ParseObject Score = test2.Result;
 			// store query information in temp variables
 			tempString2 = Score.Get<string>("pic_url");
-			tempName2 = (Score.Get<string>("name")).ToString();
-		    tempWins2 = (Score.Get<int>("wins")).ToString();
+			tempName2 = Score.Get<string>("name");
+		    tempWins2 = Score.Get<int>("wins").ToString();
 		});	
 		// retrieve query 3
 		query3.FirstAsync().ContinueWith(test3 => {
@@ -99,8 +99,8 @@ public class Leaderboard : MonoBehaviour {
 			ParseObject Score = test3.Result;
 			// store query information in temp variables
 			tempString3 = Score.Get<string>("pic_url");
-			tempName3 = (Score.Get<string>("name")).ToString();
-		    tempWins3 = (Score.Get<int>("wins")).ToString();
+			tempName3 = Score.Get<string>("name");
+		    tempWins3 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 4
 		query4.FirstAsync().ContinueWith(test4 => {
@@ -108,8 +108,8 @@ public class Leaderboard : MonoBehaviour {
 			ParseObject Score = test4.Result;
 			// store query information in temp variables
 			tempString4 = Score.Get<string>("pic_url");
-			tempName4 = (Score.Get<string>("name")).ToString();
-		    tempWins4 = (Score.Get<int>("wins")).ToString();
+			tempName4 = Score.Get<string>("name");
+		    tempWins4 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 5
 		query5.FirstAsync().ContinueWith(test5 => {
@@ -117,8 +117,8 @@ public class Leaderboard : MonoBehaviour {
 			ParseObject Score = test5.Result;
 			// store query information in temp variables
 			tempString5 = Score.Get<string>("pic_url");
-			tempName5 = (Score.Get<string>("name")).ToString();
-		    tempWins5 = (Score.Get<int>("wins")).ToString();
+			tempName5 = Score.Get<string>("name");
+		    tempWins5 = Score.Get<int>("wins").ToString();
 		});
 	}
 	
@@ -161,26 +161,26 @@ public class Leaderboard : MonoBehaviour {
 	IEnumerator ChangePics() {
 		// Downloads run one after another, first place first. Each yield resumes only when that
 		// download has completed.
-		WWW www1 = new WWW(tempString1.ToString());
+		WWW www1 = new WWW(tempString1);
 		yield return www1;
 		pic1.guiTexture.texture = www1.texture;
 		
 		
-		WWW www2 = new WWW(tempString2.ToString());
+		WWW www2 = new WWW(tempString2);
 		yield return www2;
 		pic2.guiTexture.texture = www2.texture;
 
-		WWW www3 = new WWW(tempString3.ToString());
+		WWW www3 = new WWW(tempString3);
 		yield return www3;
 		pic3.guiTexture.texture = www3.texture;
 
 		
-		WWW www4 = new WWW(tempString4.ToString());
+		WWW www4 = new WWW(tempString4);
 		yield return www4;
 		pic4.guiTexture.texture = www4.texture;
 
 		
-		WWW www5 = new WWW(tempString5.ToString());
+		WWW www5 = new WWW(tempString5);
 		yield return www5;
 		pic5.guiTexture.texture = www5.texture;
 	}

@@ -685,7 +685,7 @@ public class MainMenu : MonoBehaviour {
 			
 			user["pic_url"] = "https://graph.facebook.com/" + userProfile["facebookId"] + "/picture?type=large&return_ssl_resources=1";
 			
-			var saveTask = user.SaveAsync();
+			user.SaveAsync();
 			
 			StartCoroutine("UpdateProfilePictureTexture", userProfile["pictureURL"]);
 		}
