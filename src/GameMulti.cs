@@ -625,7 +625,7 @@ public class GameMulti : Photon.MonoBehaviour {
             Time.timeScale = .2f;
             if (P1.GetPhotonView().isMine)
             {
-                Herald_dodged.setPwned();
+                Herald_dodged.setDodged();
             }
             
             //test wait
@@ -657,7 +657,7 @@ public class GameMulti : Photon.MonoBehaviour {
 
             if (P2.GetPhotonView().isMine)
             {
-                Herald_dodged.setPwned();
+                Herald_dodged.setDodged();
             }
             
             //test wait

@@ -12,8 +12,8 @@ public class GuiScript : MonoBehaviour {
 	static GUITexture t1;
 	static GUITexture t2;
 	static GUITexture t3;
-	static GUITexture t4;
-	static GUITexture t5;
+	static GUITexture bulletGuide;
+	static GUITexture healthGuide;
 	
 	static Vector3 vector1;
 	static Vector3 vector2;
@@ -28,14 +28,14 @@ public class GuiScript : MonoBehaviour {
 		t1 = texture1;
 		t2 = texture2;
 		t3 = texture3;
-		t4 = bullet_guide;
-		t5 = health_guide;
+		bulletGuide = bullet_guide;
+		healthGuide = health_guide;
 		t1.enabled = false;
 		t2.enabled = false;
 		t3.enabled = false;		
-		t4.enabled = true;		
+		bulletGuide.enabled = true;		
 		
-		t5.enabled = true;		
+		healthGuide.enabled = true;		
 		
 		vector1 = texture1.transform.position;
 		vector2 = texture2.transform.position;
@@ -45,17 +45,17 @@ public class GuiScript : MonoBehaviour {
 	
 	void Update () {
 		if (GameMulti.GameActive && !countplayed) { //Starts countdown as the game starts
-			StartCoroutine(RunCoroutine());
+			StartCoroutine(PlayCountdown());
 		}
 		if (GameMulti.playSequence && !sequenceplayed) { //Plays sequence once each time it is requested
-			StartCoroutine(RunCoroutine2());
+			StartCoroutine(PlaySequence());
 		}
 		if (!GameMulti.playSequence) {
 			sequenceplayed = false;
 		}
 	}
 	
-	IEnumerator RunCoroutine() {
+	IEnumerator PlayCountdown() {
 		countplayed = true;
 		yield return new WaitForSeconds(3f);
 		
@@ -77,13 +77,13 @@ public class GuiScript : MonoBehaviour {
 		audio.PlayOneShot(aud_beep);
 		yield return new WaitForSeconds(1f);
 
-		t4.enabled = false;
-		t5.enabled = false;
+		bulletGuide.enabled = false;
+		healthGuide.enabled = false;
 		GameMulti.GuiActive = true;
 	}
 
 
-	IEnumerator RunCoroutine2() {
+	IEnumerator PlaySequence() {
 		sequenceplayed = true;
 
 		t1.animation["count"].speed = 1.2f;

@@ -21,7 +21,7 @@ public class Herald_dodged : MonoBehaviour {
 			}
 	}
 	
-	public static void setPwned () {
+	public static void setDodged () {
 		thisTexture.enabled = true;
 		thisTexture.animation.Play("dodged");
 		ended = true;

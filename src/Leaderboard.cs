@@ -34,11 +34,11 @@ public class Leaderboard : MonoBehaviour {
 	
 	// needs other temp variables to retrieve data asycnchronously in the proper
 	// way without unity errors
-	string tempString1;
-	string tempString2;
-	string tempString3;
-	string tempString4;
-	string tempString5;
+	string tempPicUrl1;
+	string tempPicUrl2;
+	string tempPicUrl3;
+	string tempPicUrl4;
+	string tempPicUrl5;
 	
 	string tempName1;
 	string tempName2;
@@ -72,51 +72,51 @@ public class Leaderboard : MonoBehaviour {
 		
 		
 		// retrieve query 1
-		query1.FirstAsync().ContinueWith(test1 => {
+		query1.FirstAsync().ContinueWith(task1 => {
 			// The continuation runs off Unity's main thread, so it only writes strings, and Update
 			// copies them into the GUIText objects. Wait returns at once because the query task
 			// has already finished, but it rethrows if the query failed, and this place's fields
 			// then stay null.
-			test1.Wait();
-			ParseObject Score = test1.Result;
+			task1.Wait();
+			ParseObject Score = task1.Result;
 			// store query information in temp variables
-			tempString1 = Score.Get<string>("pic_url");
+			tempPicUrl1 = Score.Get<string>("pic_url");
 			tempName1 = Score.Get<string>("name");
 		    tempWins1 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 2
-		query2.FirstAsync().ContinueWith(test2 => {
-			test2.Wait();
-			ParseObject Score = test2.Result;
+		query2.FirstAsync().ContinueWith(task2 => {
+			task2.Wait();
+			ParseObject Score = task2.Result;
 			// store query information in temp variables
-			tempString2 = Score.Get<string>("pic_url");
+			tempPicUrl2 = Score.Get<string>("pic_url");
 			tempName2 = Score.Get<string>("name");
 		    tempWins2 = Score.Get<int>("wins").ToString();
 		});	
 		// retrieve query 3
-		query3.FirstAsync().ContinueWith(test3 => {
-			test3.Wait();
-			ParseObject Score = test3.Result;
+		query3.FirstAsync().ContinueWith(task3 => {
+			task3.Wait();
+			ParseObject Score = task3.Result;
 			// store query information in temp variables
-			tempString3 = Score.Get<string>("pic_url");
+			tempPicUrl3 = Score.Get<string>("pic_url");
 			tempName3 = Score.Get<string>("name");
 		    tempWins3 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 4
-		query4.FirstAsync().ContinueWith(test4 => {
-			test4.Wait();
-			ParseObject Score = test4.Result;
+		query4.FirstAsync().ContinueWith(task4 => {
+			task4.Wait();
+			ParseObject Score = task4.Result;
 			// store query information in temp variables
-			tempString4 = Score.Get<string>("pic_url");
+			tempPicUrl4 = Score.Get<string>("pic_url");
 			tempName4 = Score.Get<string>("name");
 		    tempWins4 = Score.Get<int>("wins").ToString();
 		});
 		// retrieve query 5
-		query5.FirstAsync().ContinueWith(test5 => {
-			test5.Wait();
-			ParseObject Score = test5.Result;
+		query5.FirstAsync().ContinueWith(task5 => {
+			task5.Wait();
+			ParseObject Score = task5.Result;
 			// store query information in temp variables
-			tempString5 = Score.Get<string>("pic_url");
+			tempPicUrl5 = Score.Get<string>("pic_url");
 			tempName5 = Score.Get<string>("name");
 		    tempWins5 = Score.Get<int>("wins").ToString();
 		});
@@ -142,8 +142,8 @@ public class Leaderboard : MonoBehaviour {
 		wins5.text = tempWins5;
 		
 		// if the pics haven't been changed, change the pics
-		if ((changedPics == false) && (tempString1 != null) && (tempString2 != null) 
-			&& (tempString3 != null) && (tempString4 != null) && (tempString5 != null)) {
+		if ((changedPics == false) && (tempPicUrl1 != null) && (tempPicUrl2 != null) 
+			&& (tempPicUrl3 != null) && (tempPicUrl4 != null) && (tempPicUrl5 != null)) {
 			// Pictures wait until all five URLs have arrived, and the flag keeps the coroutine
 			// from starting again on later frames.
 			changedPics = true;
@@ -161,26 +161,26 @@ public class Leaderboard : MonoBehaviour {
 	IEnumerator ChangePics() {
 		// Downloads run one after another, first place first. Each yield resumes only when that
 		// download has completed.
-		WWW www1 = new WWW(tempString1);
+		WWW www1 = new WWW(tempPicUrl1);
 		yield return www1;
 		pic1.guiTexture.texture = www1.texture;
 		
 		
-		WWW www2 = new WWW(tempString2);
+		WWW www2 = new WWW(tempPicUrl2);
 		yield return www2;
 		pic2.guiTexture.texture = www2.texture;
 
-		WWW www3 = new WWW(tempString3);
+		WWW www3 = new WWW(tempPicUrl3);
 		yield return www3;
 		pic3.guiTexture.texture = www3.texture;
 
 		
-		WWW www4 = new WWW(tempString4);
+		WWW www4 = new WWW(tempPicUrl4);
 		yield return www4;
 		pic4.guiTexture.texture = www4.texture;
 
 		
-		WWW www5 = new WWW(tempString5);
+		WWW www5 = new WWW(tempPicUrl5);
 		yield return www5;
 		pic5.guiTexture.texture = www5.texture;
 	}
