@@ -65,7 +65,7 @@ public static class Scenes {
 		return go;
 	}
 
-	// Job 1: the single-player duel.
+	// The single-player duel.
 	static void Game() {
 		GameObject player = Character("Player");
 		GameObject enemy = Character("Enemy");
@@ -92,7 +92,7 @@ public static class Scenes {
 		gui.height = 150;
 	}
 
-	// Job 2: the main menu.
+	// The main menu.
 	static void Menu() {
 		GameObject loggedIn = new GameObject("LoggedIn");
 		Shown("welcome", loggedIn).renderer.enabled = false;
@@ -146,7 +146,7 @@ public static class Scenes {
 		music.AddComponent<Music>();
 	}
 
-	// Job 3: the leaderboard.
+	// The leaderboard.
 	static void Top() {
 		Leaderboard board = new GameObject("Leaderboard").AddComponent<Leaderboard>();
 		for (int place = 1; place <= 5; place++) {
@@ -160,7 +160,7 @@ public static class Scenes {
 		board.height = 200;
 	}
 
-	// Job 4: the online duel.
+	// The online duel.
 	static void Multiplayer() {
 		GameObject go = new GameObject("GameMulti");
 		go.AddComponent<PhotonView>().viewID = 1;
@@ -239,7 +239,7 @@ public static class Scenes {
 		gui.height6 = 150;
 	}
 
-	// Job 5: the lost connection.
+	// The lost connection.
 	static void Disconnected() {
 		new GameObject("DCScript").AddComponent<DCScript>();
 		GuiTexture("text_return");
