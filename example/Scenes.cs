@@ -78,11 +78,7 @@ public static class Scenes {
 		Set(game, name => Shown(name), "aihp1", "aihp2", "aihp3", "aibullet1", "aibullet2", "aibullet3");
 		gui.PlayerRep = player;
 		gui.EnemyRep = enemy;
-		gui.shoot = Tex("shoot");
-		gui.load = Tex("load");
-		gui.block = Tex("block");
-		gui.gameover = Tex("gameover");
-		gui.cont = Tex("cont");
+		Set(gui, Tex, "shoot", "load", "block", "gameover", "cont");
 		gui.style_big = new GUIStyle();
 		gui.style_small = new GUIStyle();
 		// Move buttons 300x150 at x 50, 418 and 786, y 470.
@@ -175,9 +171,7 @@ public static class Scenes {
 		GuiScript gui = countdown.AddComponent<GuiScript>();
 		countdown.AddComponent<AudioSource>();
 		gui.aud_beep = Clip("aud_beep");
-		gui.texture1 = Counter("texture1");
-		gui.texture2 = Counter("texture2");
-		gui.texture3 = Counter("texture3");
+		Set(gui, Counter, "texture1", "texture2", "texture3");
 		gui.bullet_guide = GuiTexture("bullet_guide").guiTexture;
 		gui.health_guide = GuiTexture("health_guide").guiTexture;
 		Herald(GuiTexture("pwned")).AddComponent<Herald_pwned>();
