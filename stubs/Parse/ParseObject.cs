@@ -76,9 +76,9 @@ namespace Parse {
 		public Task SaveAsync() {
 			Store.With(data => {
 				JsonArray list = Store.Class(data, ClassName);
-				JsonObject row = ObjectId == null ? null : list.OfType<JsonObject>().FirstOrDefault(r => (string)r["objectId"] == ObjectId);
+				JsonObject row = Store.Row(list, ObjectId);
 				if (row == null) {
-					ObjectId = ObjectId ?? Guid.NewGuid().ToString("N").Substring(0, 10);
+					ObjectId = ObjectId ?? Store.NewId();
 					row = new JsonObject { ["objectId"] = ObjectId };
 					list.Add(row);
 					dirty.UnionWith(values.Keys);
@@ -140,7 +140,7 @@ namespace Parse {
 					cachedFor = key;
 					JsonObject data = Store.Read();
 					string id = (string)(data["_CurrentUser"] as JsonObject)?[Device];
-					JsonObject row = id == null ? null : Store.Class(data, "_User").OfType<JsonObject>().FirstOrDefault(r => (string)r["objectId"] == id);
+					JsonObject row = Store.Row(Store.Class(data, "_User"), id);
 					current = row == null ? null : FromJson(row, () => new ParseUser());
 				}
 				return current;
@@ -170,7 +170,7 @@ namespace Parse {
 				JsonArray users = Store.Class(data, "_User");
 				JsonObject row = users.OfType<JsonObject>().FirstOrDefault(r => (string)r["authData"]?["facebook"]?["id"] == facebookId);
 				if (row == null) {
-					row = new JsonObject { ["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10) };
+					row = new JsonObject { ["objectId"] = Store.NewId() };
 					users.Add(row);
 				}
 				row["authData"] = new JsonObject { ["facebook"] = auth };

@@ -3,6 +3,7 @@
 // read at each query and updated object by object at each save, so that games on one machine share it.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -42,5 +43,12 @@ namespace Parse {
 			}
 			return list;
 		}
+
+		// The row of that objectId in a class, or null.
+		internal static JsonObject Row(JsonArray list, string id) {
+			return id == null ? null : list.OfType<JsonObject>().FirstOrDefault(r => (string)r["objectId"] == id);
+		}
+
+		internal static string NewId() { return Guid.NewGuid().ToString("N").Substring(0, 10); }
 	}
 }

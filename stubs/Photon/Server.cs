@@ -97,9 +97,6 @@ namespace Photon {
 					peer.room.visible = (bool)msg["visible"];
 				}
 				break;
-			case "leave":
-				Leave(peer);
-				break;
 			case "event":
 				if (peer.room == null) {
 					break;

@@ -110,14 +110,10 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() where T : class {
-			return GetComponent(typeof(T)) as T;
-		}
-
-		public Component GetComponent(Type type) {
 			if (destroyed) {
 				throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			}
-			return components.FirstOrDefault(type.IsInstanceOfType);
+			return components.OfType<T>().FirstOrDefault();
 		}
 
 		public static GameObject Find(string name) {
