@@ -31,9 +31,9 @@ public class DuelTests {
 
 		for (int round = 0; round < 300 && !Gui.GameOver; round++) {
 			play.Click(Gui.playerbullets > 0 ? "shoot" : "load");
-				if (!Gui.GameOver) {
+			if (!Gui.GameOver) {
 				play.Click("cont");
-					}
+			}
 		}
 		Assert.True(Game.PlayerLives < 1 || Game.AILives < 1);
 		Assert.True(play.Shows("button gameover 418,320,300,150"), play.Screen);

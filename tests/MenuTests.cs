@@ -24,8 +24,6 @@ public class MenuTests {
 		return play;
 	}
 
-	static JsonObject User(Play play) { return (JsonObject)JsonNode.Parse(play.Data)["_User"][0]; }
-
 	[Fact]
 	public void GuestGetsTheButtonsAndStoreShowsItsError() {
 		Play play = new Play("Menu");
@@ -79,7 +77,7 @@ public class MenuTests {
 		Play play = SignIn();
 		Assert.True(play.Shows("button play 50,400,200,200"));
 		Assert.True(play.Shows("text nameLabel=John Smith\\nDoe"));
-		JsonObject user = User(play);
+		JsonObject user = play.User;
 		Assert.Equal("John Smith\nDoe", (string)user["name"]);
 		Assert.Equal("https://graph.facebook.com/1001/picture?type=large&return_ssl_resources=1", (string)user["pic_url"]);
 		Assert.Equal("test-device", (string)user["device"]);
@@ -90,7 +88,7 @@ public class MenuTests {
 		play.Click("settings");
 		play.Click("facebook_logout");
 		Assert.Null(ParseUser.CurrentUser);
-		Assert.Equal("", (string)User(play)["device"]);
+		Assert.Equal("", (string)play.User["device"]);
 	}
 
 	[Fact]
@@ -102,7 +100,7 @@ public class MenuTests {
 		play.Click("alreadyConnected_texture");
 		Assert.Null(ParseUser.CurrentUser);
 		Assert.True(play.Shows("texture dlg=dlg"));
-		Assert.Equal("phone", (string)User(play)["device"]);
+		Assert.Equal("phone", (string)play.User["device"]);
 	}
 
 	[Fact]

@@ -64,7 +64,7 @@ public class OnlineTests {
 			Assert.Equal(0, GameMulti.p1lives_pub);
 			Assert.DoesNotContain("Won!", play.Log.ToString());
 			// Only the loser's record changes here: a win taken back, a loss, and twice the stake of 20 gold.
-			JsonObject user = (JsonObject)JsonNode.Parse(play.Data)["_User"][0];
+			JsonObject user = play.User;
 			Assert.Equal(new[] { 4, 1, 60 }, new[] { (int)user["wins"], (int)user["losses"], (int)user["gold"] });
 		}
 	}

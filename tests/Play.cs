@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,9 @@ public class Play {
 
 	public string Data { get { return File.ReadAllText(Path.Combine(Dir, "parse.json")); } }
 
+	// The first row of Parse's _User class.
+	public JsonObject User { get { return (JsonObject)JsonNode.Parse(Data)["_User"][0]; } }
+
 	public string Screen { get { return Engine.ScreenLine ?? ""; } }
 
 	public void Frames(int n) {
@@ -70,7 +74,10 @@ public class Play {
 		return true;
 	}
 
-	public bool Shows(string item) { return Screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
+	public bool Shows(string item) { return Shows(Screen, item); }
+
+	// Whether the screen line holds that item.
+	public static bool Shows(string screen, string item) { return screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
 
 	// Clicks the middle of the button drawn with that texture, and runs the click's frame and the next.
 	public void Click(string texture) {

@@ -30,7 +30,7 @@ public sealed class Remote : IDisposable {
 	}
 
 	public string Screen { get { lock (lines) return lines.LastOrDefault(l => l.StartsWith("screen ")) ?? ""; } }
-	public bool Shows(string item) { return Screen.Split(new[] { ": ", " | " }, StringSplitOptions.None).Contains(item); }
+	public bool Shows(string item) { return Play.Shows(Screen, item); }
 	public bool Exited { get { return process.HasExited; } }
 
 	public void Send(string command) {
